@@ -29,7 +29,7 @@ public class GameManager : MonoBehaviour
     public bool IsBackpackInGoal => backpackInGoal;
 
     // Events 
-    public UnityEvent ChaosChanged;
+    public UnityEvent ChaosChanged = new UnityEvent();
     public GoalCompleted OnGoalCompleted = new GoalCompleted();
     public PauseChangedEvent OnPauseChanged = new PauseChangedEvent();
     public TimerEvent OnTimerTick = new TimerEvent();

@@ -118,6 +118,18 @@ public class HUDManager : MonoBehaviour
         {
             rageAnim.SetActive(false);
         }
+        // The portrait follows the watcher once BuildAfter has found it.
+        if (patrol)
+        {
+            if (patrol.currentState == IAPatrol.State.CHASE || patrol.currentState == IAPatrol.State.FLOP)
+            {
+                SetChase();
+            }
+            else
+            {
+                SetPatrol();
+            }
+        }
     }
 
     private void ShowHidePanel(Animator animatorPanel)
