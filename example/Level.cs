@@ -69,7 +69,7 @@ public static class Level
         mama.transform.rotation = Quaternion.LookRotation(-Vector3.forward);
         patrol.chaseAgent = player.transform;
         patrol.agentMask = 1 << 8 | 1 << 9;
-        patrol.IdleParams = State(90f, 8f, 0f, 3f);
+        patrol.IdleParams = State(90f, 8f, 0f, 4f);
         patrol.PatrolParams = State(60f, 8f, 2f, 0f);
         patrol.AlertParams = State(90f, 8f, 0f, 1f);
         patrol.ChaseParams = State(120f, 12f, 3f, 0f);

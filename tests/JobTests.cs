@@ -214,7 +214,7 @@ public class JobTests
     public void TheWatcherIdlesThenWalksToAWaypointAndTakesTheZoneThePlayerEnters()
     {
         NavMeshAgent agent = Watcher.GetComponent<NavMeshAgent>();
-        Play("wait 2.9");
+        Play("wait 3.9");
         Assert.Equal(IAPatrol.State.IDLE, Watcher.currentState);
         Play("wait 0.2");
         Assert.Equal(IAPatrol.State.PATROL, Watcher.currentState);
@@ -249,9 +249,11 @@ public class JobTests
         Assert.Equal(IAPatrol.State.CHASE, Watcher.currentState);
         Assert.Equal("chase", Hud.mamaPortrait.sprite.name);
         Assert.Equal(Player.transform.position, Watcher.GetComponent<NavMeshAgent>().destination);
+        Quaternion lines = Hud.backgroundLines.transform.rotation;
         // Behind the wall, then on out of the watcher's sight.
         Play("Horizontal=-1 1");
         Assert.Equal(IAPatrol.State.LOST, Watcher.currentState);
+        Assert.NotEqual(lines, Hud.backgroundLines.transform.rotation);
         Play("Horizontal=-1 2", "wait 0.5");
         Assert.Equal(1, Logged("[AI] onEnter: [ALERT] from [LOST]"));
         Assert.Equal(1, Logged("[AI] onEnter: [PATROL] from [ALERT]"));
