@@ -24,7 +24,8 @@ namespace UnityEngine
 
         internal bool Overlaps(BoxCollider other)
         {
-            return Enumerable.Range(0, 3).All(axis => min[axis] < other.max[axis] && other.min[axis] < max[axis]);
+            Vector3 ownMin = min, ownMax = max, otherMin = other.min, otherMax = other.max;
+            return Enumerable.Range(0, 3).All(axis => ownMin[axis] < otherMax[axis] && otherMin[axis] < ownMax[axis]);
         }
     }
 
@@ -87,15 +88,16 @@ namespace UnityEngine
                 {
                     continue;
                 }
+                Vector3 min = box.min, max = box.max;
                 float near = 0f, far = hitInfo.distance;
                 bool inside = true;
                 for (int axis = 0; axis < 3; axis++)
                 {
-                    float toMin = (box.min[axis] - origin[axis]) / direction[axis];
-                    float toMax = (box.max[axis] - origin[axis]) / direction[axis];
+                    float toMin = (min[axis] - origin[axis]) / direction[axis];
+                    float toMax = (max[axis] - origin[axis]) / direction[axis];
                     near = System.Math.Max(near, System.Math.Min(toMin, toMax));
                     far = System.Math.Min(far, System.Math.Max(toMin, toMax));
-                    inside &= box.min[axis] < origin[axis] && origin[axis] < box.max[axis];
+                    inside &= min[axis] < origin[axis] && origin[axis] < max[axis];
                 }
                 if (!inside && near <= far)
                 {
