@@ -83,7 +83,7 @@ public class GameManager : MonoBehaviour
 
     public void SetTimerPause(bool paused)
     {
-        isTimerActive = !paused;
+        isTimerActive = !paused && timerValue > 0;
     }
 
     public void IncTotalObjects(bool isOk = false)
@@ -162,7 +162,7 @@ public class GameManager : MonoBehaviour
         // Zero timeScale freezes physics and scaled time; realtime waits still run.
         Time.timeScale = pause ? 0 : 1;
         controller.enabled = !pause;
-        isTimerActive = !pause;
+        isTimerActive = !pause && timerValue > 0;
         Cursor.visible = pause;
         OnPauseChanged.Invoke(pause);
     }

@@ -346,6 +346,7 @@ public class IAPatrol : MonoBehaviour
         if (currentState != prevState)
         {
             changeStateParams(LostParams);
+            agent.speed = currentStateParams.speed;
             agent.isStopped = false;
             changeState(State.LOST);
             startTimeLost = Time.time;
@@ -573,7 +574,7 @@ public class IAPatrol : MonoBehaviour
     private IEnumerator ThrowAnimation()
     {
         // Stops the agent until the shared static animation flag clears, then restores the current
-        // state's speed.
+        // state's speed and lets it walk again unless that state stands still.
         agent.isStopped = true;
         agent.speed = 0;
 
@@ -584,7 +585,7 @@ public class IAPatrol : MonoBehaviour
             yield return null;
         }
         agent.speed = currentStateParams.speed;
-        agent.isStopped = false;
+        agent.isStopped = currentState == State.IDLE || currentState == State.ALERT || currentState == State.FLOP;
     }
 
     private void changeStateParams(AiParamState newParamsState)

@@ -47,6 +47,8 @@ public class JobTests
         Play("wait 61");
         Assert.Equal("0", Hud.timerLabel.text);
         Assert.False(Find<GameManager>().IsTimerActive);
+        Play("Pause", "Pause", "wait 0.2");
+        Assert.False(Find<GameManager>().IsTimerActive);
 
         SceneManager.LoadScene("Level1");
         Engine.Frame();
@@ -71,6 +73,7 @@ public class JobTests
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(Player.enabled);
+        Assert.True(Find<GameManager>().IsTimerActive);
     }
 
     [Fact]
@@ -280,6 +283,8 @@ public class JobTests
         Assert.Equal(1, Logged("[AI] Thow FLOP"));
         Play("wait 2.5");
         Assert.Equal(2, Logged("[AI] Thow FLOP"));
+        Play("wait 1");
+        Assert.True(agent.isStopped);
         Play("Q", "wait 0.1");
         Assert.Equal(IAPatrol.State.CHASE, Watcher.currentState);
     }
