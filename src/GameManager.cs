@@ -162,7 +162,7 @@ public class GameManager : MonoBehaviour
         // Zero timeScale freezes physics and scaled time; realtime waits still run.
         Time.timeScale = pause ? 0 : 1;
         controller.enabled = !pause;
-        isTimerActive = !pause && timerValue > 0;
+        SetTimerPause(pause);
         Cursor.visible = pause;
         OnPauseChanged.Invoke(pause);
     }
