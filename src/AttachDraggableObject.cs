@@ -126,10 +126,6 @@ public class AttachDraggableObject : DraggableObject
 
     public void Rotate(Vector3 rotation)
     {
-        Vector3 loc = transform.parent.TransformPoint(
-            grabbedOffset
-        );
-
         // Rotates about the camera's axes rather than the item's own, so drag input matches the
         // view.
         transform.rotation = Quaternion.AngleAxis(rotation.x, Camera.main.transform.right) * transform.rotation;
