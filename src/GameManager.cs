@@ -47,7 +47,7 @@ public class GameManager : MonoBehaviour
 
             // chaos from [0,1]
             // 0: no chaos, 1: full chaos
-            return Mathf.Clamp((float)(totalObjects - okObjects) / (float)totalObjects, 0f, 1f);
+            return Mathf.Clamp((float)(totalObjects - okObjects) / totalObjects, 0f, 1f);
         }
     }
 
@@ -136,7 +136,7 @@ public class GameManager : MonoBehaviour
         StartCoroutine(LoadAfter("MainMenu"));
     }
 
-    public System.Collections.IEnumerator LoadAfter(string sceneName)
+    public IEnumerator LoadAfter(string sceneName)
     {
         // Realtime wait so it still runs while timeScale is 0 during pause; timeScale is then
         // restored for the new scene.
@@ -172,7 +172,7 @@ public class GameManager : MonoBehaviour
         StartCoroutine(UnpauseAfter());
     }
 
-    public System.Collections.IEnumerator UnpauseAfter()
+    public IEnumerator UnpauseAfter()
     {
         // Short delay before resuming, so the same input that unpauses is not also read by the
         // unfrozen game.
